@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class NetworkFood : Photon.MonoBehaviour 
+{
+	void DestroyAfterDelay()
+	{
+		PhotonNetwork.Destroy(gameObject);
+	}
+
+	public void RequestOwnership()
+	{
+		if(photonView.ownerId != PhotonNetwork.player.ID)
+		{
+			photonView.RequestOwnership();
+		}
+	}
+
+	public void DestroySelf()
+	{
+		RequestOwnership();
+		// Destroy is delayed so the ownership request can complete; PhotonNetwork.Destroy needs
+		// ownership.
+		Invoke("DestroyAfterDelay", 0.5f);
+	}
+
+}
