@@ -8,6 +8,7 @@ public class AdHelper : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		DontDestroyOnLoad(this.gameObject);
+		AdManager.Init();
 	}
 	
 	

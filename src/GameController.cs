@@ -997,6 +997,8 @@ public class GameController : MonoBehaviour
         if (Controller.gameModeType == GameModeType.kOffline && !Controller.isBattlesMode)
         {
             bossAndClanController.Init(player.transform);
+            CallEnemyGenerator();
+            amubshController.ScheduleAmbush();
         }
 
     }

@@ -1,0 +1,6 @@
+public enum BookType {
+	kBlack = 0,
+	kBlue,
+	kGreen,
+	kOrange,
+}

@@ -1,0 +1,6 @@
+public enum ChestType {
+	kBlue = 0,
+	kGreen,
+	kRed,
+	kWood,
+}

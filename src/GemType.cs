@@ -1,0 +1,6 @@
+public enum GemType {
+	kBlue = 0,
+	kGreen,
+	kRed,
+	kPink,
+}

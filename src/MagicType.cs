@@ -1,0 +1,10 @@
+public enum MagicType {
+	kInvincibility = 0,
+	kIceBall,
+	kFireball,
+	kLightening,
+	kHealth,
+	kPoison,
+	kPlasma,
+	kSuper,
+}

@@ -1,0 +1,6 @@
+public enum RestartType {
+	kNone = 0,
+	kOffline,
+	kBattles,
+	kMoreGames,
+}
