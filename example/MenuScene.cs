@@ -210,6 +210,7 @@ public static class MenuScene
         BattleButton bb = b.gameObject.AddComponent<BattleButton>();
         bb.levelText = MakeText(b.transform, "BattleLevel");
         bb.stars = Enumerable.Range(1, 3).Select(i => new StarGroup { emptyStar = Add<Image>("EmptyStar" + i, b.transform), filledStar = Add<Image>("Star" + i, b.transform) }).ToArray();
+        foreach (StarGroup s in bb.stars) MakeText(s.filledStar.transform, "Stars", "*"); // the filled star's picture, as text
         return b.gameObject;
     }
 
@@ -251,8 +252,10 @@ public static class MenuScene
 
         // Controllers
         GameObject gcGo = Go("GameController");
+        // The sounds start first: a restart launches its game from GameController.Start.
+        SoundManager sound = gcGo.AddComponent<SoundManager>();
         GameController gc = gcGo.AddComponent<GameController>();
-        gc.soundManager = gcGo.AddComponent<SoundManager>();
+        gc.soundManager = sound;
         FillClips(gc.soundManager);
         gc.soundManager.extraBackgroundSources = new AudioSource[0];
         gc.enemyGenerator = gcGo.AddComponent<EnemyGenerator>();
@@ -332,6 +335,7 @@ public static class MenuScene
         gc.fullMiniMap = Go("FullMiniMap", canvas.transform, false);
         gc.fullMiniMap.AddComponent<bl_MiniMap>();
         CharacterEditor editor = gc.characterEditor = Add<CharacterEditor>("CharacterEditor", Go("EditorCanvas").transform, false);
+        MakeText(editor.transform, "EditorTitle", "Edit Character");
         MakeButton(editor.transform, "EditorCloseButton", editor.OnClosePressed);
         MatchMakerPopup match = Add<MatchMakerPopup>("MatchMakerPopup", canvas.transform, false);
         match.messageText = MakeText(match.transform, "MatchMakerMessage");

@@ -82,7 +82,7 @@ public class Enemy : MonoBehaviour
                 {
                     BecomeSafe();
                 }
-                else if (FlatDistance(target.transform) > attackRange)
+                else if (Vector3.Distance(target.transform.position, transform.position) > attackRange)
                 {
                     if (State == Constants.EnemyState.kEnemyAttacking)
                     {
@@ -193,7 +193,9 @@ public class Enemy : MonoBehaviour
 
     public void ProvokedLocal(KTPlayer player, bool isForced)
     {
-        if (isDead || player == null)
+        // Already chasing this player: a repeated provoke (one per frame while the network call is
+        // delayed) must not reset the attack timer.
+        if (isDead || player == null || target == player)
         {
             return;
         }
@@ -215,7 +217,7 @@ public class Enemy : MonoBehaviour
         }
         State = Constants.EnemyState.kEnemyAttacking;
         PlayAnimation("Attack");
-        if (target != null && target == GameController.SharedController().player && FlatDistance(target.transform) <= attackRange)
+        if (target != null && target == GameController.SharedController().player && Vector3.Distance(target.transform.position, transform.position) <= attackRange)
         {
             target.ApplyDamage(damageValue, false, false);
         }

@@ -55,6 +55,7 @@ public class MenuUI : BaseUIPanel
     {
         GameController.SharedController().uiController.DisableGameUI();
         gameObject.SetActive(true);
+        mainPageUI.mainItemsObj.SetActive(false);
         pauseItemsObj.SetActive(false);
         gameOverUI.gameObject.SetActive(true);
     }

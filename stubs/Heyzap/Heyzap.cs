@@ -3,6 +3,9 @@ using UnityEngine;
 
 namespace Heyzap
 {
+    // For tests only: false makes rewarded videos report a partial view.
+    public static class HeyzapStandIn { public static bool WatchToEnd = true; }
+
     public static class HeyzapAds
     {
         public const int FLAG_NO_OPTIONS = 0;
@@ -45,7 +48,7 @@ namespace Heyzap
             if (!available) { Tell("failed"); return; }
             available = false;
             Tell("show");
-            StandInRunner.Later(() => { if (rewarded) Tell("incentivized_result_complete"); Tell("hide"); });
+            StandInRunner.Later(() => { if (rewarded) Tell(HeyzapStandIn.WatchToEnd ? "incentivized_result_complete" : "incentivized_result_incomplete"); Tell("hide"); });
         }
     }
 }

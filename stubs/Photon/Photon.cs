@@ -53,16 +53,22 @@ public static class PhotonStandIn
         PhotonNetwork.PhotonServerSettings = new ServerSettings();
     }
 
-    // On a later frame: apply, then the callback on every active PunBehaviour.
-    internal static void Later(Action apply, Action<Photon.PunBehaviour> callback)
+    // Seconds (real time) a server round trip takes; connecting takes four.
+    const float Latency = 0.5f;
+
+    // After the given round trips (0: the next frame): apply, then the callback on every active PunBehaviour.
+    internal static void Later(Action apply, Action<Photon.PunBehaviour> callback, int trips = 1)
     {
         int gen = generation;
-        StandInRunner.Later(() =>
+        float due = Time.unscaledTime + Latency * trips;
+        StandInRunner.Tick(() =>
         {
-            if (gen != generation) return;
+            if (gen != generation) return false;
+            if (Time.unscaledTime <= due) return true;
             if (apply != null) apply();
             if (callback != null)
                 foreach (Photon.PunBehaviour b in UnityEngine.Object.FindObjectsOfType<Photon.PunBehaviour>()) callback(b);
+            return false;
         });
     }
 }
@@ -84,7 +90,7 @@ public static class PhotonNetwork
         PhotonStandIn.connecting = true;
         DisconnectCause? fail = PhotonStandIn.FailConnection;
         PhotonStandIn.Later(() => { PhotonStandIn.connecting = false; PhotonStandIn.connected = fail == null; },
-            b => { if (fail == null) b.OnConnectedToMaster(); else b.OnFailedToConnectToPhoton(fail.Value); });
+            b => { if (fail == null) b.OnConnectedToMaster(); else b.OnFailedToConnectToPhoton(fail.Value); }, 4);
         return true;
     }
 
@@ -118,7 +124,7 @@ public static class PhotonNetwork
         PhotonStandIn.room = null;
         GameObject[] gone = PhotonStandIn.spawned.ToArray();
         PhotonStandIn.spawned.Clear();
-        PhotonStandIn.Later(() => { foreach (GameObject go in gone) if (go) UnityEngine.Object.Destroy(go); }, b => b.OnLeftRoom());
+        PhotonStandIn.Later(() => { foreach (GameObject go in gone) if (go) UnityEngine.Object.Destroy(go); }, b => b.OnLeftRoom(), 0);
         return true;
     }
 
@@ -169,7 +175,7 @@ public class PhotonView : Photon.MonoBehaviour
 
     public void RequestOwnership()
     {
-        PhotonStandIn.Later(() => ownerId = PhotonNetwork.player.ID, null);
+        PhotonStandIn.Later(() => ownerId = PhotonNetwork.player.ID, null, 0);
     }
 
     // All* targets run here at once; Others* reach nobody (no other client).
