@@ -15,11 +15,13 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
     public event Action<Vector2> OnJoystickEnd;
 
     private bool isPressed;
+    private Vector2 value;
 
     Vector2 GetValue(PointerEventData eventData)
     {
         Vector2 offset = (eventData.position - (Vector2)transform.position) / radius;
-        return offset.magnitude > 1f ? offset.normalized : offset;
+        value = offset.magnitude > 1f ? offset.normalized : offset;
+        return value;
     }
 
     public void OnPointerDown(PointerEventData eventData)
@@ -33,9 +35,15 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
 
     public void OnDrag(PointerEventData eventData)
     {
-        if (OnJoystickMove != null)
+        GetValue(eventData);
+    }
+
+    // A held stick reports every frame, so movement resumes once the game accepts input.
+    void Update()
+    {
+        if (isPressed && OnJoystickMove != null)
         {
-            OnJoystickMove(GetValue(eventData));
+            OnJoystickMove(value);
         }
     }
 
