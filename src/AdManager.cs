@@ -51,6 +51,7 @@ public static class AdManager {
 					// through the ad.
 					GameController.SharedController().ResetJoystick();
 					GameController.SharedController().PauseGame(true);
+					AdManager.pausedByAd = true;
 				}
 			}
 
@@ -61,8 +62,11 @@ public static class AdManager {
 		
 		if(adState.Equals("hide")) {
 			if(GameController.SharedController()) {
-				// Hiding the ad always unpauses, even when the ad was not shown during gameplay.
-				GameController.SharedController().PauseGame(false);
+				// Only an ad that paused the game on show unpauses it on hide.
+				if(AdManager.pausedByAd) {
+					AdManager.pausedByAd = false;
+					GameController.SharedController().PauseGame(false);
+				}
 				GameController.SharedController().soundManager.MuteBackgroundSource(false);
 			}
 		}
@@ -250,6 +254,7 @@ public static class AdManager {
 	}
 	
 	public static bool duringGamePlay = false;
+	static bool pausedByAd = false;
 	
 	public static void ShowInterstial(bool isForced = false) {
 		Debug.Log("Ad Show Interstial");

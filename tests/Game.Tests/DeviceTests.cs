@@ -44,9 +44,11 @@ public class DeviceTests : PlayTest, IDisposable
         StartOffline();
         Do("click MenuButton", "click ResumeButton", "click MenuButton", "click ResumeButton");
         Assert.Equal(1, Shown());
-        Do("click MenuButton");
+        Do("click MenuButton", "wait 200");
         Assert.Equal(2, Shown());
         Assert.Equal(3, PlayerPrefs.GetInt("MenuPressCount"));
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(100f, GameController.SharedController().uiController.healthSlider.CurrentValue);
     }
 
     [Fact]
