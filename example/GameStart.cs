@@ -24,6 +24,9 @@ public static class GameStart
         stickDown = false;
         Quitting = false;
         MenuScene.RegisterResources();
+        EngineHost.RegisterScene("FirstScene", MenuScene.BuildFirst);
+        EngineHost.LoadScene("FirstScene");
+        EngineHost.Step();
         EngineHost.RegisterScene("MenuScene", MenuScene.Build);
         EngineHost.LoadScene("MenuScene");
         EngineHost.Run(1f);

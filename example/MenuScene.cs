@@ -244,6 +244,13 @@ public static class MenuScene
     #endregion
 
     #region Scene
+    // The first scene, loaded once at boot: the objects that make themselves persistent.
+    public static void BuildFirst()
+    {
+        Go("AdHelper").AddComponent<AdHelper>();
+        Go("FBTracker").AddComponent<FBTracker>();
+    }
+
     public static void Build()
     {
         ReskinEditor reskin = Add<ReskinEditor>("ReskinEditor", null);
@@ -268,8 +275,6 @@ public static class MenuScene
         gcGo.AddComponent<ShareController>();
         gcGo.AddComponent<EffectsHandler>();
         FillClips(Add<BattlesController>("BattlesController", gcGo.transform));
-        Go("AdHelper").AddComponent<AdHelper>();
-        Go("FBTracker").AddComponent<FBTracker>();
 
         BossAndClanController bosses = gc.bossAndClanController = Add<BossAndClanController>("BossAndClanController", gcGo.transform);
         Transform bossPoints = Go("BossSpawnPoints").transform;

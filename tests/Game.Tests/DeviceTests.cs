@@ -156,11 +156,14 @@ public class DeviceTests : PlayTest, IDisposable
     }
 
     [Fact]
-    public void D4_AppActivatedAtStartAndOnResume()
+    public void D4_AppActivatedAtStartAndOnResume_OnceAfterReturnsToMenu()
     {
         int before = FB.ActivateCount;
-        Boot();
+        BootPhone();
         Assert.Equal(before + 1, FB.ActivateCount);
+        StartOffline();
+        Do("click MenuButton", "click ExitButton", "wait 1", "click OfflineButton", "click StartOfflineButton", "wait 2", "click MenuButton", "click RestartGameButton", "wait 1");
+        Assert.Equal(1, log.Count(l => l.StartsWith("HeyzapAds.Start")));
         Do("pause");
         Assert.Equal(before + 1, FB.ActivateCount);
         Do("resume");
