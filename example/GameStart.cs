@@ -175,7 +175,8 @@ public static class GameStart
         KTPlayer p = GameController.SharedController() ? GameController.SharedController().player : null;
         Camera c = Camera.main;
         if (c) lines.Add(string.Format(CultureInfo.InvariantCulture, "camera at local ({0:0.0}, {1:0.0}, {2:0.0}), angles ({3:0}, {4:0}, {5:0})", c.transform.localPosition.x, c.transform.localPosition.y, c.transform.localPosition.z, c.transform.localEulerAngles.x, c.transform.localEulerAngles.y, c.transform.localEulerAngles.z));
-        if (Shown(p)) lines.Add(string.Format(CultureInfo.InvariantCulture, "player at ({0:0.0}, {1:0.0}, {2:0.0}) facing {3:0} deg, {4}", p.transform.position.x, p.transform.position.y, p.transform.position.z, p.transform.eulerAngles.y, p.State));
+        if (Shown(p)) lines.Add(string.Format(CultureInfo.InvariantCulture, "player at ({0:0.0}, {1:0.0}, {2:0.0}) facing {3:0} deg, {4}, wearing {5}", p.transform.position.x, p.transform.position.y, p.transform.position.z, p.transform.eulerAngles.y, p.State,
+            string.Join(", ", p.meshRenderers.Select(r => r.sharedMaterial.mainTexture).Where(t => t).Select(t => t.name).Concat(p.tatoos.Where(t => t.activeSelf).Select(t => t.name)))));
         return string.Join("\n", lines);
     }
 }

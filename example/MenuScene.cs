@@ -151,7 +151,10 @@ public static class MenuScene
             }
             EngineHost.RegisterResource(P + "FamilyMember", FamilyMember());
             EngineHost.RegisterResource(P + "BattleButton", BattleButtonPrefab());
-            EngineHost.RegisterResource(P + "EditorModel", Go("EditorModel").AddComponent<Animator>().gameObject);
+            GameObject model = Go("EditorModel");
+            model.AddComponent<Animator>();
+            Add<MeshRenderer>("Body", model.transform).sharedMaterial = new Material(Shader.Find("Standard"));
+            EngineHost.RegisterResource(P + "EditorModel", model);
         });
     }
 
@@ -183,7 +186,7 @@ public static class MenuScene
         GameObject bar = Go("EnergyBar", go.transform);
         bar.AddComponent<FilledRendererUGUI>();
         go.AddComponent<NetworkHealth>().energyBar = bar.AddComponent<EnergyBar>();
-        FillClips(go.AddComponent<KTPlayer>());
+        FillClips(Look(go.AddComponent<KTPlayer>()));
         go.AddComponent<PlayerActions>().feetSmoke = Go("FeetSmoke", go.transform, false);
         go.AddComponent<OfflinePlayerController>();
         go.AddComponent<NetworkCharacter>();
@@ -192,6 +195,17 @@ public static class MenuScene
         attack.transform.localPosition = new Vector3(0, 1, 1.5f);
         Go("CameraCenter", attack.transform);
         return go;
+    }
+
+    // The body, skin textures and tattoos a player wears: blank placeholders for the missing art.
+    static KTPlayer Look(KTPlayer p)
+    {
+        MeshRenderer body = Add<MeshRenderer>("Body", p.transform);
+        body.sharedMaterial = new Material(Shader.Find("Standard"));
+        p.meshRenderers = new Renderer[] { body };
+        p.skinTextures = Enumerable.Range(1, 3).Select(i => (Texture)new Texture2D(1, 1) { name = "Skin" + i }).ToArray();
+        p.tatoos = Enumerable.Range(1, 3).Select(i => Go("Tattoo" + i, p.transform, false)).ToArray();
+        return p;
     }
 
     static GameObject FamilyMember()
@@ -342,6 +356,17 @@ public static class MenuScene
         CharacterEditor editor = gc.characterEditor = Add<CharacterEditor>("CharacterEditor", Go("EditorCanvas").transform, false);
         MakeText(editor.transform, "EditorTitle", "Edit Character");
         MakeButton(editor.transform, "EditorCloseButton", editor.OnClosePressed);
+        KTPlayer skinPlayer = Load<KTPlayer>(Skin + "/Player");
+        for (int i = 0; i < skinPlayer.skinTextures.Length; i++)
+        {
+            int index = i;
+            MakeButton(editor.transform, "TextureButton" + (i + 1), () => editor.OnTexturePressed(index));
+        }
+        for (int i = 0; i < skinPlayer.tatoos.Length; i++)
+        {
+            int index = i;
+            MakeButton(editor.transform, "TattooButton" + (i + 1), () => editor.OnTatooPressed(index));
+        }
         MatchMakerPopup match = Add<MatchMakerPopup>("MatchMakerPopup", canvas.transform, false);
         match.messageText = MakeText(match.transform, "MatchMakerMessage");
         match.leaveButton = MakeButton(match.transform, "LeaveButton", match.OnClosePressed, false).gameObject;
@@ -417,7 +442,7 @@ public static class MenuScene
         // The player the scene starts with (a stand-in until a game makes the real one).
         GameObject scenePlayer = Go("ScenePlayer", null, false);
         scenePlayer.AddComponent<Rigidbody>();
-        gc.player = scenePlayer.AddComponent<KTPlayer>();
+        gc.player = Look(scenePlayer.AddComponent<KTPlayer>());
         gc.joystick.transform.position = new Vector3(150, 150, 0);
     }
 

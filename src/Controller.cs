@@ -139,6 +139,14 @@ public static class Controller {
 		return PlayerPrefs.GetInt ("tattooIndex" + slot, 0);
 	}
 
+	public static void SetTextureIndex (int slot, int index) {
+		SaveInt ("textureIndex" + slot, index);
+	}
+
+	public static void SetTatooIndex (int slot, int index) {
+		SaveInt ("tattooIndex" + slot, index);
+	}
+
 	public static string GetUserName () {
 		return PlayerPrefs.GetString ("userName", "Player");
 	}

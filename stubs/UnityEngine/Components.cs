@@ -76,6 +76,7 @@ namespace UnityEngine
         public Material(Material source) { name = source.name; shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
         public void SetColor(string prop, Color c) { color = c; }
         public Color GetColor(string prop) => color;
+        public void SetTexture(string prop, Texture t) { mainTexture = t; }
     }
 
     public class Texture : Object

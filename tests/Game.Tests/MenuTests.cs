@@ -116,7 +116,7 @@ public class MenuTests : PlayTest
     }
 
     [Fact]
-    public void M7_EditorHidesMenuAndMiniMap_CloseRestoresThem()
+    public void M7_EditorPicksTextureAndTattoo_CloseAppliesThem_NewGameWearsThem()
     {
         Boot();
         GameController gc = GameController.SharedController();
@@ -124,11 +124,23 @@ public class MenuTests : PlayTest
         string screen = Screen();
         Assert.Contains("EditorTitle: Edit Character", screen);
         Assert.DoesNotContain("GameTitle", screen);
+        Assert.DoesNotContain("TextureButton" + (gc.player.skinTextures.Length + 1), screen);
         Assert.False(gc.miniMap.activeSelf);
+        Do("click TextureButton2", "click TattooButton2");
+        GameObject preview = EngineHost.FindAll<Animator>(false).Single().gameObject;
+        Assert.Equal("Skin2", preview.GetComponentsInChildren<Renderer>()[0].material.mainTexture.name);
+        Assert.Equal("Tattoo2(Clone)", preview.transform.GetChild(1).name);
         Do("click EditorCloseButton");
+        Assert.Empty(EngineHost.FindAll<Animator>(false));
         Assert.Contains("GameTitle: Dragon Lands", Screen());
         Assert.DoesNotContain("EditorTitle", Screen());
         Assert.True(gc.miniMap.activeSelf);
+        Assert.Equal(1, Controller.GetTextureIndex(0));
+        Assert.Equal(1, Controller.GetTatooIndex(0));
+        Assert.Same(gc.player.skinTextures[1], gc.player.meshRenderers[0].material.mainTexture);
+        Assert.Equal(new[] { false, true, false }, gc.player.tatoos.Select(t => t.activeSelf));
+        Do("click OfflineButton", "click StartOfflineButton", "wait 2");
+        Assert.Contains("wearing Skin2, Tattoo2", Screen());
     }
 
     [Fact]
