@@ -1,5 +1,6 @@
 // The scene "MenuScene" and the Resources entries, built in code where the engine would load files.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -415,21 +416,36 @@ public static class MenuScene
         bosses.waterPoints = new[] { water.transform };
 
         Transform items = (gc.magicItemsParent = Go("MagicItems", null, false)).transform;
-        Book book = At(Go("Book", items), 10, 0).AddComponent<Book>();
-        book.type = BookType.kBlack;
-        book.enemies = new Enemy[0];
-        Trigger(book.gameObject, 1.5f);
-        book.gameObject.AddComponent<MiniMapItemPlacer>();
-        GemPlacer gemPlacer = Add<GemPlacer>("GemPlacer", items);
-        gemPlacer.gem = At(Go("Gem", items), 0, 30).AddComponent<Gem>();
-        gemPlacer.gem.type = GemType.kRed;
-        Trigger(gemPlacer.gem.gameObject, 1.5f);
-        gemPlacer.enemies = new[] { Spawn("Wolf", items, 3, 32), Spawn("Wolf", items, -3, 32) };
-        ChestPlacer chestPlacer = Add<ChestPlacer>("ChestPlacer", items);
-        chestPlacer.chest = At(Go("Chest", items), 0, -30).AddComponent<Chest>();
-        chestPlacer.chest.type = ChestType.kWood;
-        Trigger(chestPlacer.chest.gameObject, 1.5f);
-        chestPlacer.enemies = new[] { Spawn("Boar", items, 3, -32), Spawn("Boar", items, -3, -32) };
+        PlaceBook(items, BookType.kBlack, 10, 0);
+        PlaceGem(items, GemType.kRed, 0, 30);
+        PlaceChest(items, ChestType.kWood, 0, -30);
+        // The rest of the collection, spread over the map away from the food, the water, the spawn points
+        // and the boss spawn points.
+        Queue<(float x, float z)> spots = new Queue<(float, float)>(new[] { (21f, 51f), (51f, 21f), (51f, -21f), (21f, -51f), (-21f, -51f), (-51f, -21f), (-21f, 51f), (20f, 15f), (15f, -15f) });
+        foreach (BookType t in Enum.GetValues(typeof(BookType)))
+        {
+            if (t != BookType.kBlack)
+            {
+                var p = spots.Dequeue();
+                PlaceBook(items, t, p.x, p.z);
+            }
+        }
+        foreach (GemType t in Enum.GetValues(typeof(GemType)))
+        {
+            if (t != GemType.kRed)
+            {
+                var p = spots.Dequeue();
+                PlaceGem(items, t, p.x, p.z);
+            }
+        }
+        foreach (ChestType t in Enum.GetValues(typeof(ChestType)))
+        {
+            if (t != ChestType.kWood)
+            {
+                var p = spots.Dequeue();
+                PlaceChest(items, t, p.x, p.z);
+            }
+        }
         Bonfire bonfire = At(Go("Bonfire"), -25, -25).AddComponent<Bonfire>();
         bonfire.spawnPointNumber = 3;
         bonfire.fireObj = Go("Fire", bonfire.transform);
@@ -444,6 +460,42 @@ public static class MenuScene
         scenePlayer.AddComponent<Rigidbody>();
         gc.player = Look(scenePlayer.AddComponent<KTPlayer>());
         gc.joystick.transform.position = new Vector3(150, 150, 0);
+    }
+
+    static void PlaceBook(Transform items, BookType type, float x, float z)
+    {
+        Book book = At(Go("Book", items), x, z).AddComponent<Book>();
+        book.type = type;
+        book.enemies = new Enemy[0];
+        Trigger(book.gameObject, 1.5f);
+        book.gameObject.AddComponent<MiniMapItemPlacer>();
+    }
+
+    // A gem guarded by two wolves: it shows once both are dead.
+    static void PlaceGem(Transform items, GemType type, float x, float z)
+    {
+        GemPlacer placer = Add<GemPlacer>("GemPlacer", items);
+        placer.gem = At(Go("Gem", items), x, z).AddComponent<Gem>();
+        placer.gem.type = type;
+        Trigger(placer.gem.gameObject, 1.5f);
+        placer.enemies = Guards("Wolf", items, x, z);
+    }
+
+    // A chest guarded by two boars.
+    static void PlaceChest(Transform items, ChestType type, float x, float z)
+    {
+        ChestPlacer placer = Add<ChestPlacer>("ChestPlacer", items);
+        placer.chest = At(Go("Chest", items), x, z).AddComponent<Chest>();
+        placer.chest.type = type;
+        Trigger(placer.chest.gameObject, 1.5f);
+        placer.enemies = Guards("Boar", items, x, z);
+    }
+
+    // Two guards beside an item, a little further out from the centre.
+    static Enemy[] Guards(string prefab, Transform items, float x, float z)
+    {
+        float guardZ = z + 2 * Math.Sign(z);
+        return new[] { Spawn(prefab, items, x + 3, guardZ), Spawn(prefab, items, x - 3, guardZ) };
     }
 
     static void BuildMenu(GameController gc, MenuUI menu, CharacterEditor editor)

@@ -264,10 +264,53 @@ public class OfflineTests : PlayTest
 
         Boot();
         StartSolo();
-        Assert.Empty(EngineHost.FindAll<Book>(false));
+        Assert.DoesNotContain(EngineHost.FindAll<Book>(false), b => b.type == BookType.kBlack);
         placer = EngineHost.FindAll<ChestPlacer>(false)[0];
         Assert.False(placer.chest.gameObject.activeSelf);
         Assert.All(placer.enemies, e => Assert.False(e.gameObject.activeSelf));
         Assert.Equal(total, Controller.GetTotalCurrency());
+    }
+}
+
+public class CollectionTests : PlayTest
+{
+    // M6 and O6 by play: every book, gem and chest of the scene is reached and collected, then every magic is crafted.
+    [Fact]
+    public void WholeCollection_CollectedByPlay_GivesAllItemsHint_EnablesEveryCraft()
+    {
+        Boot();
+        PlayerPrefs.SetInt("totalAdventurePoints", 500000); // the top level, so no level-up message replaces the hint
+        PlayerPrefs.Save();
+        Boot();
+        Do("click OfflineButton", "click StartOfflineButton", "wait 2");
+        foreach (Enemy guard in EngineHost.FindAll<GemPlacer>(false).SelectMany(p => p.enemies).Concat(EngineHost.FindAll<ChestPlacer>(false).SelectMany(p => p.enemies)))
+        {
+            guard.ApplyDamage(1000, -1);
+        }
+        // Gems and chests first: their unlock is saved when their 2 s cut-scene ends. The last book then finds all collected.
+        Collect(EngineHost.FindAll<Gem>(false).Concat<Component>(EngineHost.FindAll<Chest>(false)));
+        Do("wait 2.5");
+        Assert.Contains("Message: All Items have been collected, now you can craft your magic", Collect(EngineHost.FindAll<Book>(false)));
+        Assert.True(Controller.AreAllMagicItemsCollected());
+        string screen = Do("click MenuButton", "toggle UpgradesToggle", "screen");
+        Assert.Contains("CraftSuperButton", screen);
+        Assert.DoesNotContain("(disabled)", screen);
+        foreach (MagicType t in System.Enum.GetValues(typeof(MagicType)))
+        {
+            Do("click Craft" + t.ToString().Substring(1) + "Button");
+            Assert.True(Controller.IsMagicCrafted(t));
+        }
+    }
+
+    // The player steps onto each item in turn; returns what the last step showed.
+    string Collect(System.Collections.Generic.IEnumerable<Component> items)
+    {
+        string said = "";
+        foreach (Component item in items.ToList())
+        {
+            GameController.SharedController().player.transform.position = item.transform.position;
+            said = Do("wait 0.1");
+        }
+        return said;
     }
 }
