@@ -47,6 +47,22 @@ public static class GameStart
             case "type": said = Type(arg, rest); break;
             case "stick": said = Stick(Num(arg), Num(rest)); break;
             case "hold": case "release": said = Hold(arg, cmd == "hold"); break;
+            case "drag":
+                // The left mouse button held and moved by DX, DY for one frame, then let go.
+                EngineHost.SetMouse(true, Num(arg), Num(rest));
+                EngineHost.Step();
+                EngineHost.SetMouse(false, 0, 0);
+                said = "dragged " + arg + " " + rest;
+                break;
+            case "pinch":
+                // Two touches 1000 px apart that move D px further apart (or closer) for one frame.
+                float d = Num(arg);
+                EngineHost.SetTouches(new Touch { position = new Vector2(100 - d / 2, 100), deltaPosition = new Vector2(-d / 2, 0), phase = TouchPhase.Moved },
+                    new Touch { position = new Vector2(1100 + d / 2, 100), deltaPosition = new Vector2(d / 2, 0), phase = TouchPhase.Moved });
+                EngineHost.Step();
+                EngineHost.SetTouches();
+                said = "pinched " + arg;
+                break;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
                 said = "pressed key " + arg;
@@ -61,7 +77,7 @@ public static class GameStart
                 break;
             case "screen": return Screen();
             case "quit": Quitting = true; return "bye";
-            default: return "unknown command: " + cmd + " (click, toggle, type, stick, hold, release, key, wait, screen, pause, resume, quit)";
+            default: return "unknown command: " + cmd + " (click, toggle, type, stick, hold, release, drag, pinch, key, wait, screen, pause, resume, quit)";
         }
         EngineHost.Run(0.1f);
         // What changed on screen: new or rewritten texts.
@@ -174,7 +190,7 @@ public static class GameStart
         if (EngineHost.FindAll<UIJoystick>(false).Any(Shown)) lines.Add("joystick: stick X Y");
         KTPlayer p = GameController.SharedController() ? GameController.SharedController().player : null;
         Camera c = Camera.main;
-        if (c) lines.Add(string.Format(CultureInfo.InvariantCulture, "camera at local ({0:0.0}, {1:0.0}, {2:0.0}), angles ({3:0}, {4:0}, {5:0})", c.transform.localPosition.x, c.transform.localPosition.y, c.transform.localPosition.z, c.transform.localEulerAngles.x, c.transform.localEulerAngles.y, c.transform.localEulerAngles.z));
+        if (c) lines.Add(string.Format(CultureInfo.InvariantCulture, "camera at local ({0:0.0}, {1:0.0}, {2:0.0}), angles ({3:0}, {4:0}, {5:0}), field of view {6:0.#}", c.transform.localPosition.x, c.transform.localPosition.y, c.transform.localPosition.z, c.transform.localEulerAngles.x, c.transform.localEulerAngles.y, c.transform.localEulerAngles.z, c.fieldOfView));
         if (Shown(p)) lines.Add(string.Format(CultureInfo.InvariantCulture, "player at ({0:0.0}, {1:0.0}, {2:0.0}) facing {3:0} deg, {4}, wearing {5}", p.transform.position.x, p.transform.position.y, p.transform.position.z, p.transform.eulerAngles.y, p.State,
             string.Join(", ", p.meshRenderers.Select(r => r.sharedMaterial.mainTexture).Where(t => t).Select(t => t.name).Concat(p.tatoos.Where(t => t.activeSelf).Select(t => t.name)))));
         return string.Join("\n", lines);

@@ -18,7 +18,7 @@ public static class Program
         }
         Directory.CreateDirectory(data);
         GameStart.Boot(data, platform, serverDown);
-        Console.WriteLine("MenuScene is running on " + Application.platform + ", data in " + data + ". Commands: click NAME, toggle NAME, type NAME TEXT, stick X Y, hold NAME, release NAME, key NAME, wait SECONDS, screen, pause, resume, quit.");
+        Console.WriteLine("MenuScene is running on " + Application.platform + ", data in " + data + ". Commands: click NAME, toggle NAME, type NAME TEXT, stick X Y, hold NAME, release NAME, drag DX DY, pinch D, key NAME, wait SECONDS, screen, pause, resume, quit.");
         string line;
         while (!GameStart.Quitting && !EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
         {

@@ -193,24 +193,21 @@ public class OfflinePlayTests : PlayTest
         Do("click OfflineButton", "click StartOfflineButton");
         Assert.Contains("camera at local (0.0, 4.7, -8.7), angles (16, 0, 0)", Screen());
         Do("wait 3");
-        const string back = "camera at local (0.0, 2.5, -6.0), angles (10, 0, 0)";
+        const string back = "camera at local (0.0, 2.5, -6.0), angles (10, 0, 0), field of view 60";
         Assert.Contains(back, Screen());
         Do("click CameraButton", "wait 3");
         Assert.Contains("camera at local (0.0, 12.0, -3.0), angles (70, 0, 0)", Screen());
         Do("click CameraButton", "wait 3");
         Assert.Contains(back, Screen());
 
-        EngineHost.SetMouse(true, 1, 0);
-        Do("wait 0.5");
+        Do("drag 5 0");
         Assert.DoesNotContain(back, Screen());
-        EngineHost.SetMouse(false, 0, 0);
         Do("wait 3");
         Assert.Contains("camera at local (-0.0, 2.5, -6.0), angles (10, 0, 360)", Screen());
 
-        EngineHost.SetTouches(new Touch { position = new Vector2(100, 100), deltaPosition = new Vector2(-10, 0), phase = TouchPhase.Moved },
-            new Touch { position = new Vector2(200, 100), deltaPosition = new Vector2(10, 0), phase = TouchPhase.Moved });
-        Do("wait 0.1");
-        EngineHost.SetTouches();
-        Assert.True(Camera.main.fieldOfView < 60);
+        Do("pinch 100");
+        Assert.Contains("field of view 30", Screen());
+        Do("pinch -1000");
+        Assert.Contains("field of view 80", Screen());
     }
 }
