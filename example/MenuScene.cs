@@ -374,7 +374,6 @@ public static class MenuScene
         match.closeButton = MakeButton(match.transform, "CloseButton", match.OnClosePressed, false).gameObject;
         match.refreshButton = MakeButton(match.transform, "RefreshButton", match.OnRefreshPressed, false).gameObject;
         gc.fadeInfadeOut = Add<FadeInFadeOut>("Fader", canvas.transform);
-        gc.fadeInfadeOut.image = gc.fadeInfadeOut.gameObject.AddComponent<Image>();
         gc.defaultUI = canvas;
         gc.menuUI = menu.gameObject;
         gc.gameUI = game.gameObject;
@@ -652,9 +651,7 @@ public static class MenuScene
         game.leaderboardText = MakeText(g, "Leaderboard");
         game.timeText = MakeText(g, "Timer");
         game.pointsCollectedUI = MakeText(g, "PointsCollected");
-        ChatUIPanel chat = game.chatPanel = Add<ChatUIPanel>("ChatPanel", g);
-        chat.messagesText = MakeText(chat.transform, "ChatMessages");
-        MakeButton(chat.transform, "ChatCloseButton", chat.OnClosePressed);
+        game.chatPanel = Add<ChatUIPanel>("ChatPanel", g);
 
         game.invincibilityButton = MakeButton(g, "InvincibilityButton", game.OnInvincibilityPressed);
         game.iceBallButton = MakeButton(g, "IceBallButton", game.OnIceBallPressed);

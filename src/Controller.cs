@@ -249,10 +249,6 @@ public static class Controller {
 	public static void UnlockSpawnPoint (int spawnPointNumber) {
 		SetFlag ("spawnPointUnlocked" + spawnPointNumber);
 	}
-
-	public static bool IsSpawnPointUnlocked (int spawnPointNumber) {
-		return GetFlag ("spawnPointUnlocked" + spawnPointNumber);
-	}
 	#endregion
 
 	#region Collectibles and crafting
@@ -303,13 +299,19 @@ public static class Controller {
 
 	public static bool AreAllMagicItemsCollected () {
 		foreach (BookType type in Enum.GetValues (typeof(BookType))) {
-			if (!IsBookUnlocked (type)) return false;
+			if (!IsBookUnlocked (type)) {
+				return false;
+			}
 		}
 		foreach (GemType type in Enum.GetValues (typeof(GemType))) {
-			if (!IsGemUnlocked (type)) return false;
+			if (!IsGemUnlocked (type)) {
+				return false;
+			}
 		}
 		foreach (ChestType type in Enum.GetValues (typeof(ChestType))) {
-			if (!IsChestUnlocked (type)) return false;
+			if (!IsChestUnlocked (type)) {
+				return false;
+			}
 		}
 		return true;
 	}

@@ -33,7 +33,6 @@ public class Enemy : MonoBehaviour
     public event Action<bool> onRemove;
 
     public Constants.EnemyState State { get; set; }
-    public string CurrentAnimation { get; private set; }
 
     private KTPlayer target;
     private bool isForcedProvoke, isDead, isRemoved, canMove = true;
@@ -152,14 +151,9 @@ public class Enemy : MonoBehaviour
         transform.position = Vector3.MoveTowards(pos, point, step);
     }
 
-    void PlayAnimation(string name)
-    {
-        CurrentAnimation = name;
-    }
-
+    // The idle clip belongs to the model's animator; the models here carry no animations.
     public void PlayIdleAnimation()
     {
-        PlayAnimation("Idle");
     }
 
     public void EnableComponents(bool isMovable, bool isPhysical)
@@ -173,22 +167,50 @@ public class Enemy : MonoBehaviour
 
     public void Provoked(KTPlayer player, bool isForced)
     {
-        if (onProvoked != null) { onProvoked(player, isForced); } else { ProvokedLocal(player, isForced); }
+        if (onProvoked != null)
+        {
+            onProvoked(player, isForced);
+        }
+        else
+        {
+            ProvokedLocal(player, isForced);
+        }
     }
 
     void Attack()
     {
-        if (onAttack != null) { onAttack(); } else { DoAttack(); }
+        if (onAttack != null)
+        {
+            onAttack();
+        }
+        else
+        {
+            DoAttack();
+        }
     }
 
     void EndAttack()
     {
-        if (onEndAttack != null) { onEndAttack(); } else { EndAttackLocal(); }
+        if (onEndAttack != null)
+        {
+            onEndAttack();
+        }
+        else
+        {
+            EndAttackLocal();
+        }
     }
 
     void BecomeSafe()
     {
-        if (onBecomeSafe != null) { onBecomeSafe(); } else { BecomeSafeLocal(); }
+        if (onBecomeSafe != null)
+        {
+            onBecomeSafe();
+        }
+        else
+        {
+            BecomeSafeLocal();
+        }
     }
 
     public void ProvokedLocal(KTPlayer player, bool isForced)
@@ -203,7 +225,6 @@ public class Enemy : MonoBehaviour
         isForcedProvoke = isForced;
         attackTimer = 0f;
         State = Constants.EnemyState.kEnemyRunning;
-        PlayAnimation("Run");
     }
 
     /// <summary>
@@ -216,7 +237,6 @@ public class Enemy : MonoBehaviour
             return;
         }
         State = Constants.EnemyState.kEnemyAttacking;
-        PlayAnimation("Attack");
         if (target != null && target == GameController.SharedController().player && Vector3.Distance(target.transform.position, transform.position) <= attackRange)
         {
             target.ApplyDamage(damageValue, false, false);
@@ -228,7 +248,6 @@ public class Enemy : MonoBehaviour
         if (!isDead)
         {
             State = Constants.EnemyState.kEnemyRunning;
-            PlayAnimation("Run");
         }
     }
 
@@ -249,7 +268,6 @@ public class Enemy : MonoBehaviour
             target = null;
             runAwayTimer = runAwayDuration;
             State = Constants.EnemyState.kEnemyRunAway;
-            PlayAnimation("Run");
         }
     }
 
@@ -298,7 +316,6 @@ public class Enemy : MonoBehaviour
         target = null;
         canMove = false;
         State = Constants.EnemyState.kEnemyDead;
-        PlayAnimation("Death");
         HideMiniMapItem();
         if (isPlayerAttack && Controller.gameModeType == GameModeType.kOffline)
         {
@@ -323,12 +340,26 @@ public class Enemy : MonoBehaviour
 
     public void Remove(bool isEaten)
     {
-        if (onRemove != null) { onRemove(isEaten); } else { RemoveLocal(isEaten); }
+        if (onRemove != null)
+        {
+            onRemove(isEaten);
+        }
+        else
+        {
+            RemoveLocal(isEaten);
+        }
     }
 
     public void RemoveForced()
     {
-        if (onRemovedForced != null) { onRemovedForced(); } else { RemoveLocal(true); }
+        if (onRemovedForced != null)
+        {
+            onRemovedForced();
+        }
+        else
+        {
+            RemoveLocal(true);
+        }
     }
 
     public void RemoveLocal(bool isEaten)

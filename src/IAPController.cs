@@ -71,7 +71,7 @@ public class IAPController : IStoreListener {
 
 	public void OnInitializeFailed (InitializationFailureReason error) {
 		isInitializing = false;
-		Debug.LogWarning ("IAP init failed: " + error);
+		Debug.Log ("IAP init failed: " + error);
 	}
 
 	public PurchaseProcessingResult ProcessPurchase (PurchaseEventArgs e) {

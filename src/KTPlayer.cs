@@ -60,7 +60,14 @@ public class KTPlayer : MonoBehaviour
         bool isMoving = (State == Constants.PlayerState.kPlayerWalking || State == Constants.PlayerState.kPlayerRunning) && Time.timeScale > 0;
         if (runningSource && isMoving != runningSource.isPlaying)
         {
-            if (isMoving) runningSource.Play(); else runningSource.Stop();
+            if (isMoving)
+            {
+                runningSource.Play();
+            }
+            else
+            {
+                runningSource.Stop();
+            }
         }
         CheckForFood();
     }
@@ -97,10 +104,22 @@ public class KTPlayer : MonoBehaviour
         }
         GameObject item = other.gameObject;
         FamilyMember member = item.GetComponent<FamilyMember>();
-        if (item.GetComponent<Book>()) item.GetComponent<Book>().PickUp();
-        else if (item.GetComponent<Gem>()) item.GetComponent<Gem>().PickUp();
-        else if (item.GetComponent<Chest>()) item.GetComponent<Chest>().PickUp();
-        else if (item.GetComponent<Bonfire>()) item.GetComponent<Bonfire>().TouchBoneFire();
+        if (item.GetComponent<Book>())
+        {
+            item.GetComponent<Book>().PickUp();
+        }
+        else if (item.GetComponent<Gem>())
+        {
+            item.GetComponent<Gem>().PickUp();
+        }
+        else if (item.GetComponent<Chest>())
+        {
+            item.GetComponent<Chest>().PickUp();
+        }
+        else if (item.GetComponent<Bonfire>())
+        {
+            item.GetComponent<Bonfire>().TouchBoneFire();
+        }
         else if (member && member.state == Constants.FamilyMemberState.kFamilyMemberIdle)
         {
             member.Join();
@@ -111,8 +130,14 @@ public class KTPlayer : MonoBehaviour
             eatingFood = item;
             gc.uiController.ShowPickUpButton(true);
         }
-        else if (item.CompareTag("Water")) gc.uiController.ShowDrinkButton(true);
-        else if (item.CompareTag("Lava") && onStartFeetBurn != null) onStartFeetBurn();
+        else if (item.CompareTag("Water"))
+        {
+            gc.uiController.ShowDrinkButton(true);
+        }
+        else if (item.CompareTag("Lava") && onStartFeetBurn != null)
+        {
+            onStartFeetBurn();
+        }
     }
 
     void OnTriggerExit(Collider other)
@@ -127,8 +152,14 @@ public class KTPlayer : MonoBehaviour
             eatingFood = null;
             gc.uiController.ShowPickUpButton(false);
         }
-        else if (other.CompareTag("Water")) gc.uiController.ShowDrinkButton(false);
-        else if (other.CompareTag("Lava") && onEndFeetBurn != null) onEndFeetBurn();
+        else if (other.CompareTag("Water"))
+        {
+            gc.uiController.ShowDrinkButton(false);
+        }
+        else if (other.CompareTag("Lava") && onEndFeetBurn != null)
+        {
+            onEndFeetBurn();
+        }
     }
 
     void Raise(Action action)
@@ -139,33 +170,94 @@ public class KTPlayer : MonoBehaviour
         }
     }
 
-    public void Attack() { Raise(onAttack); }
-    public void Jump() { Raise(onJump); }
-    public void ApplyInvincibility() { Raise(onMagicInvincible); }
-    public void ThrowIceBall() { Raise(onMagicFrostBall); }
-    public void ThrowFireball() { Raise(onMagicFireball); }
-    public void ApplyThunderbolt() { Raise(onMagicLightening); }
-    public void ApplyHealth() { Raise(onMagicHealth); }
-    public void ApplyPoison() { Raise(onMagicPoison); }
-    public void ApplyPlasma() { Raise(onMagicPlasma); }
-    public void ApplySuper() { Raise(onMagicSuper); }
-    public void StartHighFly() { Raise(onStartHighFly); }
-    public void EndHighFly() { Raise(onEndHighFly); }
-    public void StartDoubleRun() { isDoubleRunning = true; }
-    public void EndDoubleRun() { isDoubleRunning = false; }
+    public void Attack()
+    {
+        Raise(onAttack);
+    }
+
+    public void Jump()
+    {
+        Raise(onJump);
+    }
+
+    public void ApplyInvincibility()
+    {
+        Raise(onMagicInvincible);
+    }
+
+    public void ThrowIceBall()
+    {
+        Raise(onMagicFrostBall);
+    }
+
+    public void ThrowFireball()
+    {
+        Raise(onMagicFireball);
+    }
+
+    public void ApplyThunderbolt()
+    {
+        Raise(onMagicLightening);
+    }
+
+    public void ApplyHealth()
+    {
+        Raise(onMagicHealth);
+    }
+
+    public void ApplyPoison()
+    {
+        Raise(onMagicPoison);
+    }
+
+    public void ApplyPlasma()
+    {
+        Raise(onMagicPlasma);
+    }
+
+    public void ApplySuper()
+    {
+        Raise(onMagicSuper);
+    }
+
+    public void StartHighFly()
+    {
+        Raise(onStartHighFly);
+    }
+
+    public void EndHighFly()
+    {
+        Raise(onEndHighFly);
+    }
+
+    public void StartDoubleRun()
+    {
+        isDoubleRunning = true;
+    }
+
+    public void EndDoubleRun()
+    {
+        isDoubleRunning = false;
+    }
 
     public void StartDrink(bool isEating)
     {
         isDrinking = true;
         this.isEating = isEating;
         drinkTime = 0;
-        if (onStartDrink != null) onStartDrink(isEating);
+        if (onStartDrink != null)
+        {
+            onStartDrink(isEating);
+        }
     }
 
     public void EndDrink()
     {
         isDrinking = false;
-        if (onEndDrink != null) onEndDrink();
+        if (onEndDrink != null)
+        {
+            onEndDrink();
+        }
     }
 
     public void Die(int attackerId)
@@ -174,7 +266,10 @@ public class KTPlayer : MonoBehaviour
         {
             State = Constants.PlayerState.kPlayerDead;
             StopRunningSound();
-            if (onDeath != null) onDeath(attackerId);
+            if (onDeath != null)
+            {
+                onDeath(attackerId);
+            }
         }
     }
 
@@ -222,7 +317,14 @@ public class KTPlayer : MonoBehaviour
         }
         else if (food)
         {
-            if (food.GetComponent<NetworkFood>()) food.GetComponent<NetworkFood>().DestroySelf(); else Destroy(food);
+            if (food.GetComponent<NetworkFood>())
+            {
+                food.GetComponent<NetworkFood>().DestroySelf();
+            }
+            else
+            {
+                Destroy(food);
+            }
             eatingFood = null;
             gc.uiController.ShowPickUpButton(false);
         }

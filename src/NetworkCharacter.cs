@@ -112,8 +112,14 @@ public class NetworkCharacter : Photon.MonoBehaviour
         if (health != lastHealth)
         {
             lastHealth = health;
-            if (health > 30) networkHealth.SetDefaultColor();
-            if (health > 0) networkHealth.energyBar.gameObject.SetActive(true);
+            if (health > 30)
+            {
+                networkHealth.SetDefaultColor();
+            }
+            if (health > 0)
+            {
+                networkHealth.energyBar.gameObject.SetActive(true);
+            }
             networkHealth.SetCurrentValue(health);
         }
     }

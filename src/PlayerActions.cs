@@ -182,12 +182,18 @@ public class PlayerActions : MonoBehaviour
 
     public void StartFeetSmoke()
     {
-        if (feetSmoke) feetSmoke.SetActive(true);
+        if (feetSmoke)
+        {
+            feetSmoke.SetActive(true);
+        }
     }
 
     public void EndFeetSmoke()
     {
-        if (feetSmoke) feetSmoke.SetActive(false);
+        if (feetSmoke)
+        {
+            feetSmoke.SetActive(false);
+        }
     }
 
     public void StartHighFly(bool isInstant)

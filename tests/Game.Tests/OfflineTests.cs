@@ -224,7 +224,7 @@ public class OfflineTests : PlayTest
         MoveTo(-25, -25);
         Assert.Contains("Message: Territory Claimed!", Do("wait 0.1"));
         Do("wait 2");
-        Assert.True(Controller.IsSpawnPointUnlocked(3));
+        Assert.Equal(1, PlayerPrefs.GetInt("spawnPointUnlocked3"));
         GemPlacer placer = EngineHost.FindAll<GemPlacer>(false)[0];
         foreach (Enemy guard in placer.enemies)
         {
