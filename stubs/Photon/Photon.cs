@@ -164,7 +164,6 @@ public class PhotonView : Photon.MonoBehaviour
 {
     public int viewID;
     public int ownerId;   // 0: a scene object, owned by the master client
-    public List<Component> ObservedComponents = new List<Component>();
 
     public PhotonPlayer owner { get { return ownerId == PhotonNetwork.player.ID ? PhotonNetwork.player : null; } }
     public bool isMine { get { return ownerId == 0 ? PhotonNetwork.isMasterClient : ownerId == PhotonNetwork.player.ID; } }
@@ -193,7 +192,7 @@ public class PhotonView : Photon.MonoBehaviour
     void Run(string methodName, object[] args)
     {
         args = args ?? new object[0];
-        foreach (UnityEngine.MonoBehaviour c in GetComponents<UnityEngine.MonoBehaviour>())
+        foreach (UnityEngine.MonoBehaviour c in gameObject.GetComponents<UnityEngine.MonoBehaviour>())
             foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 if (m.Name == methodName && m.IsDefined(typeof(PunRPC), true) && m.GetParameters().Length == args.Length)
                     m.Invoke(c, args);

@@ -17,17 +17,14 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1, pitch = 1, spatialBlend, minDistance = 1, maxDistance = 500, panStereo, dopplerLevel = 1;
+        public float volume = 1, pitch = 1, spatialBlend, maxDistance = 500;
         public bool loop, mute, playOnAwake = true;
-        public int priority = 128;
         public AudioRolloffMode rolloffMode;
         [NonSerialized] bool playing;
         [NonSerialized] double end;
         public bool isPlaying => playing && clip != null && (loop || Time.now < end);
         public void Play() { playing = clip != null; if (playing) end = Time.now + clip.length; }
-        public void PlayOneShot(AudioClip c) { }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
         internal override void OnEnabled() { if (playOnAwake && clip != null) Play(); }
         internal override void OnDisabled() { Stop(); }
     }
@@ -40,10 +37,8 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60, orthographicSize = 5, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
+        public float fieldOfView = 60, orthographicSize = 5, depth;
         public bool orthographic;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
         public static Camera main
         {
             get
@@ -58,7 +53,7 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public LightShadows shadows;
-        public float intensity = 1, range = 10, shadowStrength = 1;
+        public float intensity = 1, range = 10;
         public Color color = Color.white;
     }
 
@@ -74,8 +69,6 @@ namespace UnityEngine
         public Texture mainTexture;
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { name = source.name; shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
-        public void SetColor(string prop, Color c) { color = c; }
-        public Color GetColor(string prop) => color;
         public void SetTexture(string prop, Texture t) { mainTexture = t; }
     }
 
@@ -96,7 +89,6 @@ namespace UnityEngine
         [SerializeField] Material[] mats = new Material[0];
         [NonSerialized] bool instanced;
         public bool enabled { get { return on; } set { on = value; } }
-        public bool isVisible => on && go.activeInHierarchy;
         public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
         public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); instanced = false; } }
         void Instance()
@@ -118,10 +110,8 @@ namespace UnityEngine
     {
         [NonSerialized] bool playing;
         public bool isPlaying => playing;
-        public bool isStopped => !playing;
         public void Play() { playing = true; }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
         public void Clear() { }
     }
 

@@ -48,16 +48,13 @@ public static class EngineHost
         try { b.onClick.Invoke(); } catch (Exception e) { EngineCore.Report(e); }
         return true;
     }
-    static Vector2 pressAt;
-    public static void PointerDown(GameObject go, Vector2 pos) { pressAt = pos; Dispatch<IPointerDownHandler>(go, pos, Vector2.zero, (h, d) => h.OnPointerDown(d)); }
+    public static void PointerDown(GameObject go, Vector2 pos) { Dispatch<IPointerDownHandler>(go, pos, Vector2.zero, (h, d) => h.OnPointerDown(d)); }
     public static void PointerUp(GameObject go, Vector2 pos) { Dispatch<IPointerUpHandler>(go, pos, Vector2.zero, (h, d) => h.OnPointerUp(d)); }
-    public static void BeginDrag(GameObject go, Vector2 pos) { Dispatch<IBeginDragHandler>(go, pos, Vector2.zero, (h, d) => h.OnBeginDrag(d)); }
     public static void Drag(GameObject go, Vector2 pos, Vector2 delta) { Dispatch<IDragHandler>(go, pos, delta, (h, d) => h.OnDrag(d)); }
-    public static void EndDrag(GameObject go, Vector2 pos) { Dispatch<IEndDragHandler>(go, pos, Vector2.zero, (h, d) => h.OnEndDrag(d)); }
     static void Dispatch<T>(GameObject go, Vector2 pos, Vector2 delta, Action<T, PointerEventData> call)
     {
         if (go == null || !go.activeInHierarchy) return;
-        PointerEventData d = new PointerEventData(EventSystem.current) { position = pos, delta = delta, pressPosition = pressAt, pointerPress = go, pointerDrag = go };
+        PointerEventData d = new PointerEventData(EventSystem.current) { position = pos, delta = delta };
         foreach (Component c in go.GetComponents<Component>())
             if (c is T h && !(c is Behaviour b && !b.isActiveAndEnabled))
                 try { call(h, d); } catch (Exception e) { EngineCore.Report(e); }

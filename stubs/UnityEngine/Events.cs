@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     {
         internal readonly List<Delegate> persistent = new List<Delegate>(), runtime = new List<Delegate>();
         public void RemoveAllListeners() { runtime.Clear(); }
-        public int GetPersistentEventCount() => persistent.Count;
         internal Delegate[] Calls()
         {
             List<Delegate> l = new List<Delegate>();
@@ -37,14 +36,12 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction call) { runtime.Remove(call); }
         public void Invoke() { foreach (Delegate d in Calls()) ((UnityAction)d)(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { runtime.Remove(call); }
         public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
     }
 }

@@ -26,8 +26,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineCore.invokes.Add(new EngineCore.Invocation { owner = this, name = methodName, due = Time.now + time, rate = repeatRate }); }
         public void CancelInvoke() { CancelInvoke(null); }
         public void CancelInvoke(string methodName) { foreach (EngineCore.Invocation v in EngineCore.invokes) if ((object)v.owner == this && (methodName == null || v.name == methodName)) v.dead = true; }
-        public bool IsInvoking() => IsInvoking(null);
-        public bool IsInvoking(string methodName) => EngineCore.invokes.Exists(v => !v.dead && (object)v.owner == this && (methodName == null || v.name == methodName));
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineCore.StartFor(this, routine, null);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -51,7 +49,6 @@ namespace UnityEngine
         internal bool done; internal int frame; internal double time, real; internal CustomYieldInstruction custom;
     }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }

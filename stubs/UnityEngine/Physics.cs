@@ -10,7 +10,6 @@ namespace UnityEngine
         public float distance;
         public Collider collider;
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public class Collider : Component
@@ -32,18 +31,12 @@ namespace UnityEngine
         internal override float Extent => radius;
         internal override Vector3 Offset => center;
     }
-    public class BoxCollider : Collider
-    {
-        public Vector3 size = Vector3.one, center;
-        internal override float Extent => Math.Max(size.x, Math.Max(size.y, size.z)) / 2;
-        internal override Vector3 Offset => center;
-    }
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity;
+        public Vector3 velocity;
         public bool useGravity = true, isKinematic;
-        public float mass = 1, drag;
+        public float drag;
         public RigidbodyConstraints constraints;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         internal void Integrate(float dt)

@@ -28,7 +28,6 @@ namespace UnityEngine
         internal static float mouseX, mouseY;
         internal static Touch[] touchList = new Touch[0];
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => down.Contains(key);
         public static bool GetMouseButton(int button) => button == 0 && mouse0;
         public static float GetAxis(string axisName) => axisName == "Mouse X" ? mouseX : axisName == "Mouse Y" ? mouseY : 0;
         public static int touchCount => touchList.Length;
@@ -45,17 +44,14 @@ namespace UnityEngine
         internal static RuntimePlatform DesktopPlatform => RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer
             : RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         public static RuntimePlatform platform => plat;
-        public static bool isMobilePlatform => plat == RuntimePlatform.Android || plat == RuntimePlatform.IPhonePlayer;
         public static bool isPlaying => true;
         public static string persistentDataPath => dataDir;
-        public static string dataPath => dataDir;
         public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
-        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
     }
 
     public static class Screen
     {
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get; set; }
     }
 
     public static class PlayerPrefs
@@ -97,17 +93,13 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { prefs[key] = value; Write(); }
         public static void SetFloat(string key, float value) { prefs[key] = value; Write(); }
         public static void SetString(string key, string value) { prefs[key] = value ?? ""; Write(); }
-        public static bool HasKey(string key) => prefs.ContainsKey(key);
         public static void DeleteKey(string key) { prefs.Remove(key); Write(); }
-        public static void DeleteAll() { prefs.Clear(); Write(); }
         public static void Save() { Write(); }
     }
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone => true;
         public float progress => 1;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public static class Resources
@@ -151,11 +143,9 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         static string Str(object m) => m == null ? "Null" : m.ToString();
         public static void Log(object message) { global::EngineHost.Write(Str(message)); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { global::EngineHost.Write("Warning: " + Str(message)); }
         public static void LogError(object message) { global::EngineHost.Write("Error: " + Str(message)); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { global::EngineHost.Write("Exception: " + exception); }
@@ -165,11 +155,9 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random(1);
         internal static void Reset() { rng = new System.Random(1); }
-        public static void InitState(int seed) { rng = new System.Random(seed); }
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static float value => (float)rng.NextDouble();
-        public static Vector2 insideUnitCircle { get { double a = rng.NextDouble() * Math.PI * 2, r = Math.Sqrt(rng.NextDouble()); return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r)); } }
     }
 
     public static class Mathf
@@ -186,14 +174,7 @@ namespace UnityEngine
         public static int Abs(int v) => Math.Abs(v);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float MoveTowards(float cur, float target, float maxDelta) => Math.Abs(target - cur) <= maxDelta ? target : cur + Math.Sign(target - cur) * maxDelta;
-        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8);
-        public static int RoundToInt(float v) => (int)Math.Round(v, MidpointRounding.ToEven);
-        public static int FloorToInt(float v) => (int)Math.Floor(v);
-        public static int CeilToInt(float v) => (int)Math.Ceiling(v);
-        public static float Round(float v) => (float)Math.Round(v, MidpointRounding.ToEven);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
     }
 }
