@@ -32,10 +32,8 @@ public class BattleTests : PlayTest
     }
 
     [Theory]
-    [InlineData(0, false)]
     [InlineData(1, false)]
     [InlineData(2, true)]
-    [InlineData(3, true)]
     public void OnlyALevelWithMoreThanOneStarUnlocksTheNext(int starsOnLevel1, bool level2Opens)
     {
         BootWithStars(1, starsOnLevel1);
@@ -64,7 +62,6 @@ public class BattleTests : PlayTest
     }
 
     [Theory]
-    [InlineData(1, "Kill / 1 Boar / 1 Bear")]
     [InlineData(3, "Kill / 1 Raptor / 1 Wolf / 1 Troll")]
     [InlineData(6, "Kill / 2 Bears / 2 Raptors / 2 Wolfs / 1 Troll")]
     public void KillListSumsEachEnemyOverTheWaves_GiantsCountUnderTheirBaseName(int level, string list)

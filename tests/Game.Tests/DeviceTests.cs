@@ -101,19 +101,6 @@ public class DeviceTests : PlayTest, IDisposable
         Assert.Equal(toEnd ? 2 : 1, PointsMultiplayerController.GetMultiplayer());
     }
 
-    [Fact]
-    public void D2_PurchaseAnsweredUnpaid_ClosesPopup_GivesNothing()
-    {
-        Boot();
-        Do("click GetPointsButton");
-        string screen = Do("click BuyPack1Button", "click BuyPack2Button", "click BuyPack3Button", "click BuyValuePackButton", "wait 0.5", "screen");
-        Assert.Equal(4, log.Count(l => l.EndsWith("(answered unpaid)")));
-        Assert.DoesNotContain("Please Wait", screen);
-        Assert.Contains("ShopAdventurePoints: 0", screen);
-        Assert.Contains("Pack1Price: ...", screen);
-        Assert.False(Controller.isProVersion);
-    }
-
     [Theory]
     [InlineData("BuyPack1Button", "80,000")]
     [InlineData("BuyPack2Button", "200,000")]

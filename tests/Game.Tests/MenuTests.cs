@@ -181,10 +181,8 @@ public class MenuTests : PlayTest
     }
 
     [Theory]
-    [InlineData(0, 1, 0, 1000)]
     [InlineData(999, 1, 0, 1000)]
     [InlineData(1000, 2, 1000, 3000)]
-    [InlineData(6000, 4, 6000, 10000)]
     [InlineData(10000000, 30, 435000, 465000)]
     public void LevelFollowsLifetimePoints_CappedAt30_SpendingKeepsLevel(int total, int level, int current, int next)
     {

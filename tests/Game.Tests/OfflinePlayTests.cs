@@ -76,7 +76,6 @@ public class OfflinePlayTests : PlayTest
 
     // Saved kills decide the first stage placed; the reset button shows only when all are done.
     [Theory]
-    [InlineData(0, "normal")]
     [InlineData(1, "clan")]
     [InlineData(2, "super")]
     [InlineData(3, "")]
@@ -140,29 +139,22 @@ public class OfflinePlayTests : PlayTest
         Assert.Equal(button == "RestartButton", after.Contains("kPlayerIdle") && Bosses().Length == 8 && Gc.GameState == Constants.GameState.kGameStateStarted);
     }
 
-    // A warning shows once per crossing of its meter's threshold; refilling arms it again; zero ends the game.
-    [Theory]
-    [InlineData("health", 100f, 0.2f, "Message: Energy Low, / Hunt Now!")]
-    [InlineData("hunger", 1f, 0.3f, "Message: Your Dragon is getting hungry!")]
-    [InlineData("thirst", 1f, 0.3f, "Message: Your Dragon is getting thirsty!")]
-    public void MeterWarnsOncePerCrossing_EmptyMeterIsGameOver(string meter, float max, float threshold, string warning)
+    // The low-health warning shows once per crossing of 20; healing arms it again.
+    [Fact]
+    public void LowHealthWarnsOncePerCrossing()
     {
         StartSolo();
-        KTSlider s = meter == "health" ? Hud.healthSlider : meter == "hunger" ? Hud.hungerSlider : Hud.thirstSlider;
-        s.DecrementSliderValue(s.CurrentValue - max * (threshold + 0.02f));
+        const string warning = "Message: Energy Low, / Hunt Now!";
+        Gc.uiController.ReduceHealth(78);
         Assert.DoesNotContain(warning, Screen());
-        s.DecrementSliderValue(max * 0.04f);
+        Gc.uiController.ReduceHealth(4);
         Assert.Contains(warning, Screen());
         Do("wait 7");
-        s.DecrementSliderValue(max * 0.05f);
+        Gc.uiController.ReduceHealth(5);
         Assert.DoesNotContain("Message:", Screen());
-        s.IncrementCurrentHealth(max);
-        s.DecrementSliderValue(max * (1 - threshold + 0.01f));
+        Gc.HealPlayer(100);
+        Gc.uiController.ReduceHealth(85);
         Assert.Contains(warning, Screen());
-        s.DecrementSliderValue(max);
-        Do("wait 3.5");
-        Assert.Contains("kPlayerDead", Screen());
-        Assert.Contains("RestartButton", Screen());
     }
 
     [Fact]

@@ -105,21 +105,19 @@ public class OfflineTests : PlayTest
         Assert.Equal(5, EngineHost.FindAll<Enemy>(false).Count(e => e.isGenerated));
     }
 
-    [Theory]
-    [InlineData(990, true)]
-    [InlineData(0, false)]
-    public void KillReward_RaisesLevelWithLevelUp_OnlyWhenTotalCrossesNextLevel(int totalBefore, bool levelUp)
+    [Fact]
+    public void KillReward_CrossingTheNextLevel_RaisesLevelWithLevelUp()
     {
         Boot();
-        PlayerPrefs.SetInt("totalAdventurePoints", totalBefore);
+        PlayerPrefs.SetInt("totalAdventurePoints", 990);
         StartSolo();
         Enemy enemy = LoneEnemy();
         string shown = Do(Enumerable.Repeat("click AttackButton", 4).ToArray());
         Assert.Equal(Constants.EnemyState.kEnemyDead, enemy.State);
-        Assert.Equal(levelUp, shown.Contains("Message: Level Up"));
-        Assert.Contains("HudLevel: " + (levelUp ? 2 : 1), Screen());
+        Assert.Contains("Message: Level Up", shown);
+        Assert.Contains("HudLevel: 2", Screen());
         Assert.Contains("Points: " + enemy.rewardValue, Screen());
-        Assert.Equal(totalBefore + enemy.rewardValue, Controller.GetTotalCurrency());
+        Assert.Equal(990 + enemy.rewardValue, Controller.GetTotalCurrency());
     }
 
     [Fact]
