@@ -415,36 +415,12 @@ public static class MenuScene
         bosses.waterPoints = new[] { water.transform };
 
         Transform items = (gc.magicItemsParent = Go("MagicItems", null, false)).transform;
-        PlaceBook(items, BookType.kBlack, 10, 0);
-        PlaceGem(items, GemType.kRed, 0, 30);
-        PlaceChest(items, ChestType.kWood, 0, -30);
-        // The rest of the collection, spread over the map away from the food, the water, the spawn points
-        // and the boss spawn points.
+        // The Black book, the Red gem and the Wood chest near the start; the rest of the collection spread
+        // over the map away from the food, the water, the spawn points and the boss spawn points.
         Queue<(float x, float z)> spots = new Queue<(float, float)>(new[] { (21f, 51f), (51f, 21f), (51f, -21f), (21f, -51f), (-21f, -51f), (-51f, -21f), (-21f, 51f), (20f, 15f), (15f, -15f) });
-        foreach (BookType t in Enum.GetValues(typeof(BookType)))
-        {
-            if (t != BookType.kBlack)
-            {
-                var p = spots.Dequeue();
-                PlaceBook(items, t, p.x, p.z);
-            }
-        }
-        foreach (GemType t in Enum.GetValues(typeof(GemType)))
-        {
-            if (t != GemType.kRed)
-            {
-                var p = spots.Dequeue();
-                PlaceGem(items, t, p.x, p.z);
-            }
-        }
-        foreach (ChestType t in Enum.GetValues(typeof(ChestType)))
-        {
-            if (t != ChestType.kWood)
-            {
-                var p = spots.Dequeue();
-                PlaceChest(items, t, p.x, p.z);
-            }
-        }
+        PlaceAll(BookType.kBlack, (10f, 0f), spots, (t, x, z) => PlaceBook(items, t, x, z));
+        PlaceAll(GemType.kRed, (0f, 30f), spots, (t, x, z) => PlaceGem(items, t, x, z));
+        PlaceAll(ChestType.kWood, (0f, -30f), spots, (t, x, z) => PlaceChest(items, t, x, z));
         Bonfire bonfire = At(Go("Bonfire"), -25, -25).AddComponent<Bonfire>();
         bonfire.spawnPointNumber = 3;
         bonfire.fireObj = Go("Fire", bonfire.transform);
@@ -459,6 +435,20 @@ public static class MenuScene
         scenePlayer.AddComponent<Rigidbody>();
         gc.player = Look(scenePlayer.AddComponent<KTPlayer>());
         gc.joystick.transform.position = new Vector3(150, 150, 0);
+    }
+
+    // One item of every value of T: the first at its own place, the others at the next free spots.
+    static void PlaceAll<T>(T first, (float x, float z) at, Queue<(float x, float z)> spots, Action<T, float, float> place) where T : Enum
+    {
+        place(first, at.x, at.z);
+        foreach (T t in Enum.GetValues(typeof(T)))
+        {
+            if (!t.Equals(first))
+            {
+                var p = spots.Dequeue();
+                place(t, p.x, p.z);
+            }
+        }
     }
 
     static void PlaceBook(Transform items, BookType type, float x, float z)

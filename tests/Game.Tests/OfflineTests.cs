@@ -268,10 +268,7 @@ public class OfflineTests : PlayTest
         Assert.All(placer.enemies, e => Assert.False(e.gameObject.activeSelf));
         Assert.Equal(total, Controller.GetTotalCurrency());
     }
-}
 
-public class CollectionTests : PlayTest
-{
     // M6 and O6 by play: every book, gem and chest of the scene is reached and collected, then every magic is crafted.
     [Fact]
     public void WholeCollection_CollectedByPlay_GivesAllItemsHint_EnablesEveryCraft()
@@ -280,7 +277,7 @@ public class CollectionTests : PlayTest
         PlayerPrefs.SetInt("totalAdventurePoints", 500000); // the top level, so no level-up message replaces the hint
         PlayerPrefs.Save();
         Boot();
-        Do("click OfflineButton", "click StartOfflineButton", "wait 2");
+        StartSolo();
         foreach (Enemy guard in EngineHost.FindAll<GemPlacer>(false).SelectMany(p => p.enemies).Concat(EngineHost.FindAll<ChestPlacer>(false).SelectMany(p => p.enemies)))
         {
             guard.ApplyDamage(1000, -1);
@@ -306,7 +303,7 @@ public class CollectionTests : PlayTest
         string said = "";
         foreach (Component item in items.ToList())
         {
-            GameController.SharedController().player.transform.position = item.transform.position;
+            MoveTo(item.transform.position.x, item.transform.position.z);
             said = Do("wait 0.1");
         }
         return said;
