@@ -8,6 +8,8 @@ public class AdHelper : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		DontDestroyOnLoad(this.gameObject);
+		// The pro flag must be read before the start's ads are cached.
+		Controller.Init();
 		AdManager.Init();
 	}
 	

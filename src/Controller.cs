@@ -29,8 +29,8 @@ public static class Controller {
 	static readonly BossType[] enemyClans = { BossType.kEnemyButterFly };
 
 	/// <summary>
-	/// Called on every scene load (twice); it only reads saved state. Every scene starts on the
-	/// menu, so the mode goes back to offline.
+	/// Called on every scene load (twice), and by AdHelper before ads are cached; it only reads
+	/// saved state. Every scene starts on the menu, so the mode goes back to offline.
 	/// </summary>
 	public static void Init () {
 		isProVersion = PlayerPrefs.GetInt ("proVersion", 0) == 1;

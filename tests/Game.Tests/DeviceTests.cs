@@ -23,15 +23,7 @@ public class DeviceTests : PlayTest, IDisposable
 
     int Shown() { return log.Count(l => l == "Heyzap interstitial show"); }
 
-    void BootPhone(bool pro = false)
-    {
-        Boot(RuntimePlatform.Android);
-        if (!pro) return;
-        PlayerPrefs.SetInt("proVersion", 1);
-        PlayerPrefs.Save();
-        Controller.canPlayStartingAd = true;
-        Boot(RuntimePlatform.Android);
-    }
+    void BootPhone() { Boot(RuntimePlatform.Android); }
 
     void StartOffline() { Do("click OfflineButton", "click StartOfflineButton", "wait 2"); }
 
@@ -80,10 +72,14 @@ public class DeviceTests : PlayTest, IDisposable
     [Fact]
     public void D1_ProUser_GetsNoInterstitials()
     {
-        BootPhone(pro: true);
+        Directory.CreateDirectory(dataDir);
+        File.WriteAllText(Path.Combine(dataDir, "PlayerPrefs.txt"), "proVersion\ti\t1\n");
+        Controller.canPlayStartingAd = true;
+        BootPhone();
         StartOffline();
-        Do("click MenuButton", "click ResumeButton", "click MenuButton", "click ResumeButton", "click MenuButton");
+        Do("click MenuButton", "click ResumeButton", "click MenuButton", "click ResumeButton", "click MenuButton", "wait 1");
         Assert.Contains("Ad Show Interstial", log);
+        Assert.DoesNotContain("Heyzap interstitial available", log);
         Assert.Equal(0, Shown());
     }
 
