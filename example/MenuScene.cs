@@ -9,6 +9,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using EnergyBarToolkit;
 using SWS;
+using BossType = Constants.EnemyBossType;
 
 // A held button: pointer down and up bound in the Inspector, as an event trigger would be.
 public class HoldButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using BossType = Constants.EnemyBossType;
 
 public class OfflinePlayTests : PlayTest
 {
