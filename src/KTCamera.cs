@@ -313,12 +313,14 @@ public class KTCamera : MonoBehaviour
 	/// Reverts the camera.
 	/// </summary>
 	void RevertCamera() {
-		Vector3 trgPos = targetPos;
+		// The top view springs back to its own pose.
+		bool isTop = state == Constants.CameraState.kCameraTop;
+		Vector3 trgPos = isTop ? topTargetPos : targetPos;
 		// With a factor of 3 per second, at 60 fps each frame covers about 5% of the remaining
 		// gap, and the spring-back stops within 0.05 units.
 		myTransform.localPosition = Vector3.Lerp (myTransform.localPosition, trgPos, Time.deltaTime * 3.0f);
 		
-		Vector3 trgRotation = targetRotation;
+		Vector3 trgRotation = isTop ? topTargetRotation : targetRotation;
 		myTransform.localRotation = Quaternion.Slerp (myTransform.localRotation, Quaternion.Euler (trgRotation), Time.deltaTime * 3.0f);
 		
 

@@ -190,6 +190,8 @@ public class OfflinePlayTests : PlayTest
         Assert.Contains(back, Screen());
         Do("click CameraButton", "wait 3");
         Assert.Contains("camera at local (0.0, 12.0, -3.0), angles (70, 0, 0)", Screen());
+        Do("drag 5 0", "wait 3");
+        Assert.Contains("12.0, -3.0), angles (70, ", Screen());
         Do("click CameraButton", "wait 3");
         Assert.Contains(back, Screen());
 
