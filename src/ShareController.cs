@@ -80,8 +80,9 @@ public class ShareController : MonoBehaviour
                 File.Create(filePath).Dispose();
             }
 
-            // Android needs image bytes; with the default null bytes this write throws.
-            File.WriteAllBytes(filePath, bytes);
+            // Without image bytes the file is emptied, so a text-only share opens the sheet with no
+            // earlier image.
+            File.WriteAllBytes(filePath, bytes ?? new byte[0]);
             AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
             AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + filePath);
             using (AndroidJavaClass jc = new AndroidJavaClass("com.ralvorix.sharelib.ShareController"))
@@ -89,7 +90,11 @@ public class ShareController : MonoBehaviour
                 AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                 AndroidJavaObject currentActivity = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
                 jc.CallStatic("Share", message, uriObject, currentActivity, gameObject.name, filePath);
+                currentActivity.Dispose();
+                playerClass.Dispose();
             }
+            uriObject.Dispose();
+            uriClass.Dispose();
         }
 	}
 }

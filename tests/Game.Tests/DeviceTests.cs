@@ -136,6 +136,10 @@ public class DeviceTests : PlayTest, IDisposable
         Assert.Equal(android ? 3 : 0, made.Count);
         if (android) Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(file));
         if (android) Assert.Contains(made, c => c.StartsWith("AndroidJavaClass com.ralvorix.sharelib.ShareController.Share(" + Controller.sharingMessage) && c.EndsWith(file + ")"));
+        if (!android) return;
+        ShareController.SharedController().ShowView(Controller.sharingMessage);
+        Assert.Empty(File.ReadAllBytes(file));
+        Assert.Equal(6, AndroidJavaObject.Calls.Count - calls);
     }
 
     [Fact]
