@@ -120,9 +120,13 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 		{
 			playerString = "Players";
 		}
-		matchMakerPopup.Show("Joined Game. Waiting for " + need + " more " + playerString + "!");
-		matchMakerPopup.ShowLeaveButton(true);
-		matchMakerPopup.ShowCloseButton(false);
+		// Another player's join during a running match shows no waiting popup over the game.
+		if(!isGameInProgress)
+		{
+			matchMakerPopup.Show("Joined Game. Waiting for " + need + " more " + playerString + "!");
+			matchMakerPopup.ShowLeaveButton(true);
+			matchMakerPopup.ShowCloseButton(false);
+		}
 
 		// Closes the room at six players so random joins stop picking it.
 		if(joinedPlayers == maxPlayers)
@@ -130,7 +134,7 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 			PhotonNetwork.room.IsOpen = false;
 		}
 
-		// Only the local player's own join spawns anything; others' joins only refresh the popup.
+		// Only the local player's own join spawns anything; others' joins only update the room.
 		StartGame(isMe);
 	}
 
