@@ -35,7 +35,7 @@ public class AmbushController : MonoBehaviour {
         }
         else if (random < (15 / 3) * 2)
         {
-            interval = ambushEndingTimeRange - ambushStartingTimeRange;
+            interval = (ambushStartingTimeRange + ambushEndingTimeRange) / 2f;
         }
         else
         {

@@ -157,8 +157,8 @@ public class BossAndClanController : MonoBehaviour {
 			newFamilyMember.transform.localScale = familyMemberPrefab.transform.localScale;
 			newFamilyMember.transform.position = pos;
 			newFamilyMember.familyNumber = clanData.familyNumber;
-			newFamilyMember.meshRenderers [0].materials [0] = new Material (clanData.skinMat);
-			newFamilyMember.meshRenderers [0].materials [0].mainTexture = clanData.skinMat.mainTexture;
+			newFamilyMember.meshRenderers [0].material = new Material (clanData.skinMat);
+			newFamilyMember.meshRenderers [0].material.mainTexture = clanData.skinMat.mainTexture;
 
 			newFamilyMember.gameObject.SetActive (true);
 

@@ -264,6 +264,10 @@ public class SoundManager : MonoBehaviour
         {
             taskSource.clip = clip;
         }
+        else
+        {
+            taskSource.clip = taskClip;
+        }
         taskSource.Play();
     }
 
@@ -377,7 +381,9 @@ public class SoundManager : MonoBehaviour
     public void PlayGameWonSound()
     {
         // The win clip loops and is stopped after three clip lengths. For example, a 4-second clip
-        // is stopped after 12 seconds.
+        // is stopped after 12 seconds. A win sound still playing is stopped first.
+        StopWinSound();
+        CancelInvoke("StopWinSound");
         winSource = PlayWinTempSource(gameWonClip);
         var duration = gameWonClip.length;
         Invoke("StopWinSound", duration * 3);
