@@ -291,8 +291,7 @@ public class BattlesController : MonoBehaviour
             }
 
             // Waves come at a fixed waveTime, and do not wait for the previous wave to be cleared.
-            var time = waveTime;
-            Invoke("StartWave", time);
+            Invoke("StartWave", waveTime);
             currentWaveIndex++;
         }
     }

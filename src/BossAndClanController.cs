@@ -131,7 +131,7 @@ public class BossAndClanController : MonoBehaviour {
 
 				for (int j = 0; j < bossData.maxHelpers; j++) {
 					pos = spawnPointsParent.GetChild (i).transform.TransformPoint (directions [currentPlacementForDirection] * GetAddValue ());
-					Enemy helper = PlaceEnemy (bossData.helperPrefab, pos);
+					PlaceEnemy (bossData.helperPrefab, pos);
 					currentPlacementForDirection++;
 				}
 			}

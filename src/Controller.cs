@@ -280,21 +280,21 @@ public static class Controller {
 	/// Each key lies in the chest of the same kind (KeyType follows ChestType's order).
 	/// </summary>
 	public static bool IsKeyUnlocked (KeyType type) {
-		return IsChestUnlocked ((ChestType)(int)type);
+		return IsChestUnlocked ((ChestType)type);
 	}
 
 	/// <summary>
 	/// Each potion is brewed from the gem of its colour (PotionType follows GemType's order).
 	/// </summary>
 	public static bool IsPotionUnlocked (PotionType type) {
-		return IsGemUnlocked ((GemType)(int)type);
+		return IsGemUnlocked ((GemType)type);
 	}
 
 	/// <summary>
 	/// Each other magic item comes from the chest of its kind (it follows ChestType's order).
 	/// </summary>
 	public static bool IsOtherMagicItemUnlocked (OtherMagicItemType type) {
-		return IsChestUnlocked ((ChestType)(int)type);
+		return IsChestUnlocked ((ChestType)type);
 	}
 
 	public static bool AreAllMagicItemsCollected () {

@@ -543,9 +543,7 @@ public class GameController : MonoBehaviour
         {
             prevLevel = newLevel;
             soundManager.PlayLevelUpSound();
-            int time = 5;
-            string text = "Level Up";
-            ShowAchNotification(text, time);
+            ShowAchNotification("Level Up", 5);
         }
 
 

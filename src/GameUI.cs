@@ -614,11 +614,9 @@ public class GameUI : BaseUIPanel {
         int nextLevelValue = Controller.GetNextLevelValue();
         currencyText.text = currency + "/" + nextLevelValue;
         float currentLevelValue = Controller.GetCurrentLevelValue();
-        float numerator = nextLevelValue;
-        float num = currency;
         // Progress within the current level: with level start 1000, next 3000 and currency 2000,
         // the bar is at 0.5. If the two thresholds are equal the divisor is zero.
-        levelProgressSlider.fillAmount = (num - currentLevelValue) / (numerator - currentLevelValue);
+        levelProgressSlider.fillAmount = (currency - currentLevelValue) / (nextLevelValue - currentLevelValue);
         UpdatePointsCollectedUI(collectedCurrency);
     }
    

@@ -299,7 +299,7 @@ public class OfflinePlayerController : MonoBehaviour
     {
         // A quarter of the player's damage value, truncated: 10 becomes 2, and values under 4 deal
         // 0.
-        var damage = (int)((float)player.damageValue * 0.25f);
+        var damage = (int)(player.damageValue * 0.25f);
         player.ApplyDamage(damage, false, false);
     }
 
