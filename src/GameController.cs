@@ -324,8 +324,8 @@ public class GameController : MonoBehaviour
         if (state != Constants.GameState.kGameStateEnded)
         {
             state = Constants.GameState.kGameStateEnded;
-            // The points figure is fixed text, formatted with thousands separators, e.g. 4,000.
-            ShowMessage("You Won!!\n" + (4000).ToString("n0") + " Points", 3);
+            // The points figure is the battle award, shown with thousands separators: 4,000.
+            ShowMessage("You Won!!\n" + BattlesController.awardValue.ToString("n0") + " Points", 3);
             uiController.DisableGameQuitButton();
             Invoke("ShowBattlesWonAfterDelay", 3);
 
