@@ -20,7 +20,7 @@ public class BattleTests : PlayTest
     }
 
     [Fact]
-    public void B1_LevelButtonsShowSavedStars_LockedLevelSaysClearPrevious()
+    public void LevelButtonsShowSavedStars_LockedLevelSaysClearPrevious()
     {
         Boot();
         BattleButton.SetStars(1, 3);
@@ -43,7 +43,7 @@ public class BattleTests : PlayTest
     }
 
     [Fact]
-    public void B2_KillingAllWins_ThreeStarsSaved_BackToMenu()
+    public void KillingAllWins_ThreeStarsSaved_BackToMenu()
     {
         Boot();
         Do("click BattlesButton");

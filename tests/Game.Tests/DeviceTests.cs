@@ -28,7 +28,7 @@ public class DeviceTests : PlayTest, IDisposable
     void StartOffline() { Do("click OfflineButton", "click StartOfflineButton", "wait 2"); }
 
     [Fact]
-    public void D1_Phone_ShowsStartAd_AndEveryThirdMenuPressAsksForOne()
+    public void Phone_ShowsStartAd_AndEveryThirdMenuPressAsksForOne()
     {
         Controller.canPlayStartingAd = true;
         BootPhone();
@@ -44,7 +44,7 @@ public class DeviceTests : PlayTest, IDisposable
     }
 
     [Fact]
-    public void D1_AdDuringPlay_PausesAndMutes_HideResumes()
+    public void AdDuringPlay_PausesAndMutes_HideResumes()
     {
         BootPhone();
         StartOffline();
@@ -70,7 +70,7 @@ public class DeviceTests : PlayTest, IDisposable
     }
 
     [Fact]
-    public void D1_ProUser_GetsNoInterstitials()
+    public void ProUser_GetsNoInterstitials()
     {
         Directory.CreateDirectory(dataDir);
         File.WriteAllText(Path.Combine(dataDir, "PlayerPrefs.txt"), "proVersion\ti\t1\n");
@@ -86,7 +86,7 @@ public class DeviceTests : PlayTest, IDisposable
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void D1_RewardedVideo_PaysOnlyOnCompleteView(bool toEnd)
+    public void RewardedVideo_PaysOnlyOnCompleteView(bool toEnd)
     {
         BootPhone();
         HeyzapStandIn.WatchToEnd = toEnd;
@@ -101,7 +101,7 @@ public class DeviceTests : PlayTest, IDisposable
     [InlineData("BuyPack1Button", "80,000")]
     [InlineData("BuyPack2Button", "200,000")]
     [InlineData("BuyPack3Button", "500,000")]
-    public void D2_PaidPack_GrantsItsPoints(string pack, string points)
+    public void PaidPack_GrantsItsPoints(string pack, string points)
     {
         Boot();
         BillingStandIn.AnswerPaid = true;
@@ -111,7 +111,7 @@ public class DeviceTests : PlayTest, IDisposable
     }
 
     [Fact]
-    public void D2_PaidValuePack_MakesProRemovesAdsUnlocksEverySpell()
+    public void PaidValuePack_MakesProRemovesAdsUnlocksEverySpell()
     {
         Boot();
         BillingStandIn.AnswerPaid = true;
@@ -125,7 +125,7 @@ public class DeviceTests : PlayTest, IDisposable
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void D3_Share_OnAndroidWritesImageAndCallsPlugin_ElsewhereNothing(bool android)
+    public void Share_OnAndroidWritesImageAndCallsPlugin_ElsewhereNothing(bool android)
     {
         Boot(android ? RuntimePlatform.Android : (RuntimePlatform?)null);
         int calls = AndroidJavaObject.Calls.Count;
@@ -143,7 +143,7 @@ public class DeviceTests : PlayTest, IDisposable
     }
 
     [Fact]
-    public void D4_AppActivatedAtStartAndOnResume_OnceAfterReturnsToMenu()
+    public void AppActivatedAtStartAndOnResume_OnceAfterReturnsToMenu()
     {
         int before = FB.ActivateCount;
         BootPhone();

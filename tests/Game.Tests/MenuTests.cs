@@ -7,7 +7,7 @@ using Xunit;
 public class MenuTests : PlayTest
 {
     [Fact]
-    public void M1_StartShowsNameLevelPointsAndTitle_PlaysMusic_PausesBehindMenu()
+    public void StartShowsNameLevelPointsAndTitle_PlaysMusic_PausesBehindMenu()
     {
         Boot();
         string screen = Screen();
@@ -20,7 +20,7 @@ public class MenuTests : PlayTest
     }
 
     [Fact]
-    public void M2_NameIsSavedAndShownAfterRestart_EmptyNameIgnored()
+    public void NameIsSavedAndShownAfterRestart_EmptyNameIgnored()
     {
         Boot();
         Do("type NameField Rex", "type NameField ");
@@ -30,7 +30,7 @@ public class MenuTests : PlayTest
     }
 
     [Fact]
-    public void M3_VideoPaysAndRaisesNextReward_PackPurchaseAnsweredUnpaidGivesNothing()
+    public void VideoPaysAndRaisesNextReward_PackPurchaseAnsweredUnpaidGivesNothing()
     {
         Boot();
         string shop = Do("click GetPointsButton");
@@ -53,7 +53,7 @@ public class MenuTests : PlayTest
     }
 
     [Fact]
-    public void M4_TwoXDoublesPlayPoints_ShowsCountdown_EndsAtExpiry()
+    public void TwoXDoublesPlayPoints_ShowsCountdown_EndsAtExpiry()
     {
         Boot();
         Assert.Contains("Question: Do you want to watch an ad and DOUBLE your points for the next 10 minutes?", Do("click 2XButton"));
@@ -73,7 +73,7 @@ public class MenuTests : PlayTest
     }
 
     [Fact]
-    public void M5_MagicShopChecksPointsAndLevel_PurchaseDeductsAndCounts()
+    public void MagicShopChecksPointsAndLevel_PurchaseDeductsAndCounts()
     {
         Boot();
         Assert.Contains("PopupMessage: Not Enough Adventure Points to purchase this item", Do("click MagicButton", "click BuyInvincibilityButton"));
@@ -87,7 +87,7 @@ public class MenuTests : PlayTest
     }
 
     [Fact]
-    public void M6_CollectionTogglesShowUnlocks_CraftOnlyWhenAllPartsUnlocked()
+    public void CollectionTogglesShowUnlocks_CraftOnlyWhenAllPartsUnlocked()
     {
         Boot();
         Controller.UnlockBook(BookType.kBlack);
@@ -116,7 +116,7 @@ public class MenuTests : PlayTest
     }
 
     [Fact]
-    public void M7_EditorPicksTextureAndTattoo_CloseAppliesThem_NewGameWearsThem()
+    public void EditorPicksTextureAndTattoo_CloseAppliesThem_NewGameWearsThem()
     {
         Boot();
         GameController gc = GameController.SharedController();
@@ -144,7 +144,7 @@ public class MenuTests : PlayTest
     }
 
     [Fact]
-    public void M8_VolumesAreSavedAndAppliedToPlayingSources()
+    public void VolumesAreSavedAndAppliedToPlayingSources()
     {
         Boot();
         Do("toggle SettingsToggle", "type MusicSlider 0.3", "type SfxSlider 0.6");
@@ -160,7 +160,7 @@ public class MenuTests : PlayTest
     }
 
     [Fact]
-    public void M9_BottomTogglesSwitchPages_MapShowsFullMap_MoreGamesFromMenuAndGameOver()
+    public void BottomTogglesSwitchPages_MapShowsFullMap_MoreGamesFromMenuAndGameOver()
     {
         Boot();
         GameController gc = GameController.SharedController();

@@ -32,7 +32,7 @@ public class OfflinePlayTests : PlayTest
     }
 
     [Fact]
-    public void O7_CallWithoutSoldiers_FindFamilyMember_CallBringsItAlong()
+    public void CallWithoutSoldiers_FindFamilyMember_CallBringsItAlong()
     {
         StartSolo();
         Assert.Contains("Help: You don't have any Soliders yet", Do("click CallButton"));
@@ -47,7 +47,7 @@ public class OfflinePlayTests : PlayTest
     }
 
     [Fact]
-    public void O8_BossStagesInOrder_KillsSaved_ResetFromGameOver()
+    public void BossStagesInOrder_KillsSaved_ResetFromGameOver()
     {
         StartSolo();
         GiantBossKill[] normal = Bosses();
@@ -101,7 +101,7 @@ public class OfflinePlayTests : PlayTest
     }
 
     [Fact]
-    public void O9_AmbushSpawnsBehindPlayerWithMessage_RunsAwayLater()
+    public void AmbushSpawnsBehindPlayerWithMessage_RunsAwayLater()
     {
         StartSolo();
         EngineHost.FrameTime = 0.25f;
@@ -123,7 +123,7 @@ public class OfflinePlayTests : PlayTest
     [InlineData("RestartButton", "MenuButton")]
     [InlineData("GameOverExitButton", "OfflineButton")]
     [InlineData("GameOverMoreGamesButton", "MoreGamesToggle [x]")]
-    public void O10_HungerDrains_EmptyMeterEndsGame_GameOverButtons(string button, string shownAfter)
+    public void HungerDrains_EmptyMeterEndsGame_GameOverButtons(string button, string shownAfter)
     {
         StartSolo();
         Assert.Contains("Hunger: 0.8", Screen());
@@ -159,7 +159,7 @@ public class OfflinePlayTests : PlayTest
     }
 
     [Fact]
-    public void O11_MenuPausesAndResumes_EveryThirdPressCounted_MapShowsMapPage()
+    public void MenuPausesAndResumes_EveryThirdPressCounted_MapShowsMapPage()
     {
         StartSolo();
         for (int i = 0; i < 3; i++)
@@ -180,7 +180,7 @@ public class OfflinePlayTests : PlayTest
     }
 
     [Fact]
-    public void O12_CameraIntroThenBack_SwitchTop_DragSpringsBack_PinchZooms()
+    public void CameraIntroThenBack_SwitchTop_DragSpringsBack_PinchZooms()
     {
         Boot();
         Do("click OfflineButton", "click StartOfflineButton");

@@ -34,7 +34,7 @@ public class OfflineTests : PlayTest
     static float Health() { return Hud.healthSlider.CurrentValue; }
 
     [Fact]
-    public void O1_StartSolo_MakesPlayer_ShowsHud_PlacesEnemies_PlaysMusic()
+    public void StartSolo_MakesPlayer_ShowsHud_PlacesEnemies_PlaysMusic()
     {
         Boot();
         string shown = StartSolo();
@@ -60,7 +60,7 @@ public class OfflineTests : PlayTest
     }
 
     [Fact]
-    public void O2_JoystickMovesAndTurns_DoubleRunIsFasterAndSpendsStamina()
+    public void JoystickMovesAndTurns_DoubleRunIsFasterAndSpendsStamina()
     {
         Boot();
         StartSolo();
@@ -82,7 +82,7 @@ public class OfflineTests : PlayTest
     }
 
     [Fact]
-    public void O3_AttackKillsOnce_PaysRewardOnce_EnemyHitsBack_CorpseIsEaten_AndReplaced()
+    public void AttackKillsOnce_PaysRewardOnce_EnemyHitsBack_CorpseIsEaten_AndReplaced()
     {
         Boot();
         StartSolo();
@@ -121,7 +121,7 @@ public class OfflineTests : PlayTest
     }
 
     [Fact]
-    public void O4_ShopSpells_ShowInGame_HealAndInvincibility_SpendTheirCharge()
+    public void ShopSpells_ShowInGame_HealAndInvincibility_SpendTheirCharge()
     {
         Boot();
         PlayerPrefs.SetInt("adventurePoints", 2000);
@@ -172,7 +172,7 @@ public class OfflineTests : PlayTest
     }
 
     [Fact]
-    public void O5_EatAndDrinkRefill_FoodIsPickedUpAndDropped()
+    public void EatAndDrinkRefill_FoodIsPickedUpAndDropped()
     {
         Boot();
         StartSolo();
@@ -206,7 +206,7 @@ public class OfflineTests : PlayTest
     }
 
     [Fact]
-    public void O6_BookGemBonfire_ShowTheirMessages_AndSaveTheUnlock()
+    public void BookGemBonfire_ShowTheirMessages_AndSaveTheUnlock()
     {
         Boot();
         PlayerPrefs.SetInt("totalAdventurePoints", 3000);
@@ -269,7 +269,7 @@ public class OfflineTests : PlayTest
         Assert.Equal(total, Controller.GetTotalCurrency());
     }
 
-    // M6 and O6 by play: every book, gem and chest of the scene is reached and collected, then every magic is crafted.
+    // Every book, gem and chest of the scene is reached and collected by play, then every magic is crafted.
     [Fact]
     public void WholeCollection_CollectedByPlay_GivesAllItemsHint_EnablesEveryCraft()
     {

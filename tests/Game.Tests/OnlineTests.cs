@@ -24,7 +24,7 @@ public class OnlineTests : PlayTest
     }
 
     [Fact]
-    public void N1_MatchmakesThenPlays_KillsScore_DyingAsksToRespawn()
+    public void MatchmakesThenPlays_KillsScore_DyingAsksToRespawn()
     {
         Boot();
         Do("type NameField Rex");
@@ -104,7 +104,7 @@ public class OnlineTests : PlayTest
     }
 
     [Fact]
-    public void N2_ServerDown_LogsCause_RefreshAfter4s_ClosingLeaves()
+    public void ServerDown_LogsCause_RefreshAfter4s_ClosingLeaves()
     {
         FirebaseAnalytics.Events.Clear();
         Boot(serverDown: true);
